@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ProjectileAbility_Umbrella : ProjectileAbilityBase
+{
+    public override int AddAtk()
+    {
+        // Level 3 gives +30%p attack.
+        return data.level * 10;
+    }
+}
