@@ -10,7 +10,8 @@ static class Play
     public static GameManager Start(string hero = "hero1", bool waves = false)
     {
         Random.InitState(7);
-        PlayerPrefs.path = Path.GetTempFileName();
+        PlayerPrefs.path = Path.Combine(Path.GetTempPath(), "game-tests-PlayerPrefs.txt");
+        File.Delete(PlayerPrefs.path);
         Do("move 0 0", "mouse 400 320");
         Program.Start();
         AudioSource.heard.Clear();

@@ -150,7 +150,8 @@ namespace UnityEngine
 
         public Vector3 right => rotation * Vector3.right;
         public Transform GetChild(int index) => children[index];
-        public void Translate(Vector3 translation) => position += translation;
+        /// <summary>Moves along the object's own axes.</summary>
+        public void Translate(Vector3 translation) => position += rotation * translation;
     }
 
     public class RectTransform : Transform { }
