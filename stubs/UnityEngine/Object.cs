@@ -5,7 +5,8 @@ namespace UnityEngine
     public class Object
     {
         static int nextId;
-        internal readonly int id = nextId++;
+        /// <summary>Unique, in order of creation; the physics step orders its pairs by it.</summary>
+        internal int id = nextId++;
         public string name;
 
         /// <summary>Clones the object, its children and components with their field values under the parent.</summary>
@@ -27,6 +28,7 @@ namespace UnityEngine
             {
                 var clone = (Component)c.MemberwiseClone();
                 clone.gameObject = copy;
+                clone.id = nextId++;
                 if (clone is MonoBehaviour b) b.awoken = false;
                 copy.components.Add(clone);
             }
