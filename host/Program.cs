@@ -86,8 +86,8 @@ public static class Program
         if (GameObject.Find("Result") != null)
             s.AppendLine(GameObject.Find("Victory") != null ? "VICTORY  [retry]" : "DEFEAT  [retry]");
         if (GameObject.Find("Select") is { } select)
-            s.AppendLine("select: " + string.Join(", ", select.GetComponentsInChildren<Button>().Select(b => b.gameObject.name).Where(n => n != "lock")
-                .Select(n => GameObject.Find(n).GetComponentsInChildren<Button>().Length > 1 ? n + " (locked)" : n)));
+            s.AppendLine("select: " + string.Join(", ", select.GetComponentsInChildren<Button>().Where(b => b.gameObject.name != "lock")
+                .Select(b => b.gameObject.name + (b.GetComponentsInChildren<Button>().Length > 1 ? " (locked)" : ""))));
         var camera = Camera.main;
         s.AppendLine($"heard: {string.Join(", ", AudioSource.heard)}  music: {(GameObject.Find("BgmPlayer").GetComponent<AudioSource>().isPlaying ? "on" : "off")}"
             + (camera.GetComponent<AudioHighPassFilter>().enabled ? ", muffled" : ""));
