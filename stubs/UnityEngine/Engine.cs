@@ -34,7 +34,7 @@ namespace UnityEngine
 
         static void Call(string message)
         {
-            foreach (var b in Objects().SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList())
+            foreach (var b in Object.FindObjectsOfType<MonoBehaviour>())
                 if (b.enabled && b.gameObject.activeInHierarchy) Send(b, message);
         }
 
