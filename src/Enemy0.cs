@@ -143,10 +143,11 @@ public class Enemy0 : MonoBehaviour
 
         // Converts pixels to units at 16 px per unit, so a 32x48 enemy gets a 2x3 collider.
         col.size = new Vector2(data.width * 0.0625f, data.height * 0.0625f);
-        // The direction is only ever set to vertical here, so a pooled enemy keeps vertical after
-        // being reused for a wider type.
+        // Set on every Init, so a pooled enemy reused for a wider type turns horizontal.
         if (data.height > data.width)
             col.direction = CapsuleDirection2D.Vertical;
+        else
+            col.direction = CapsuleDirection2D.Horizontal;
     }
     private void OnTriggerEnter2D(Collider2D collision)
     {

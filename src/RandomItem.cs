@@ -52,14 +52,14 @@ public class RandomItem : MonoBehaviour
             FindExistingItem(itemData);
         }
 
-        // Nothing upgradable gives three new items; eight owned items gives one new and two
-        // upgrades; otherwise two new and one upgrade.
+        // Nothing upgradable gives three new items; eight owned items with two or more upgradable
+        // gives one new and two upgrades; otherwise two new and one upgrade.
         int itemSize;
         if (existingData.Count == 0)
         {
             itemSize = 3;
         }
-        else if (existingCount == 8)
+        else if (existingCount == 8 && existingData.Count >= 2)
         {
             itemSize = 1;
         }

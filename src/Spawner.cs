@@ -63,7 +63,7 @@ public class Spawner : MonoBehaviour
         }
         if (counter >= 8)
         {
-            counter = 0;
+            this.counter = 0;
         }
     }
 

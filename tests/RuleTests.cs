@@ -116,7 +116,7 @@ public class RuleTests
     }
 
     [Fact]
-    public void OptionsAreTwoNewAndAnUpgradeThreeNewWithNothingToUpgradeOneNewWithEightItems()
+    public void OptionsAreTwoNewAndAnUpgradeThreeNewWithNothingToUpgradeOneNewWithEightItemsTwoUpgradable()
     {
         var gm = Play.Start();
         for (int i = 0; i < 10; i++) Assert.Equal(2, NewOptions(gm));
@@ -126,6 +126,8 @@ public class RuleTests
         foreach (var (name, slot) in new[] { ("Manual", 1), ("PhoneBook", 2), ("SymbiosisBranch", 3), ("SheathOfMusha", 4), ("ThirstOfBlood", 5) })
             Play.Give(name, "passive" + slot);
         Assert.Equal(1, NewOptions(gm));
+        foreach (var item in gm.passiveItem) item.level = 3;
+        Assert.Equal(2, NewOptions(gm));
     }
 
     static int Count(string controller) =>
