@@ -48,7 +48,7 @@ public class Attack : MonoBehaviour
 
     private void Update()
     {
-        if (!GameManager.instacne.doesTimeGo) return;
+        if (!GameManager.instance.doesTimeGo) return;
 
         // A duration of zero means the shot never expires by time; only hits or leaving the Area
         // end it.
@@ -65,7 +65,7 @@ public class Attack : MonoBehaviour
         {
             // Melee shots are pinned to the player and slide outward with elapsed time instead of
             // using physics velocity.
-            transform.position = GameManager.instacne.player.transform.position + transform.right * timer * data.speed;
+            transform.position = GameManager.instance.player.transform.position + transform.right * timer * data.speed;
         }
     }
     private void OnTriggerEnter2D(Collider2D collision)
@@ -98,7 +98,7 @@ public class Attack : MonoBehaviour
         // Duration is scaled as a percentage. Base 100 plus item bonuses of 15 gives 115, so a 2 s
         // duration becomes 2.3 s.
         int atkSpeed = 100 + data.ability.AddDuration();
-        foreach (ItemData item in GameManager.instacne.passiveItem)
+        foreach (ItemData item in GameManager.instance.passiveItem)
         {
             atkSpeed += item.projectileData.ability.AddDuration();
         }
@@ -114,7 +114,7 @@ public class Attack : MonoBehaviour
         int critDamage;
         bool isCrit;
 
-        foreach (ItemData item in GameManager.instacne.passiveItem)
+        foreach (ItemData item in GameManager.instance.passiveItem)
         {
             baseDamage += item.projectileData.ability.AddAtk();
         }
@@ -128,7 +128,7 @@ public class Attack : MonoBehaviour
         if (isCrit)
         {
             critDamage += data.ability.AddCriticalDamage();
-            foreach (ItemData item in GameManager.instacne.passiveItem)
+            foreach (ItemData item in GameManager.instance.passiveItem)
             {
                 critDamage += item.projectileData.ability.AddCriticalDamage();
             }
@@ -148,7 +148,7 @@ public class Attack : MonoBehaviour
         if (data.ability.IsAdditionalCritical())
             return true;
 
-        foreach (ItemData item in GameManager.instacne.passiveItem)
+        foreach (ItemData item in GameManager.instance.passiveItem)
         {
             if (item.projectileData.ability.IsAdditionalCritical())
                 return true;
@@ -160,7 +160,7 @@ public class Attack : MonoBehaviour
     {
         int baseProb = 40 + data.ability.AddCriticalProb();
 
-        foreach (ItemData item in GameManager.instacne.passiveItem)
+        foreach (ItemData item in GameManager.instance.passiveItem)
         {
             baseProb += item.projectileData.ability.AddCriticalProb();
         }

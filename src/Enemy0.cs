@@ -42,7 +42,7 @@ public class Enemy0 : MonoBehaviour
     }
     private void Update()
     {
-        if (!GameManager.instacne.doesTimeGo) return;
+        if (!GameManager.instance.doesTimeGo) return;
         // A hit tints the sprite for damage/10 seconds: red on a crit, gray otherwise. A 13 damage
         // hit tints it for 1.3 s.
         if (damageTime < 0)
@@ -71,7 +71,7 @@ public class Enemy0 : MonoBehaviour
     
     void Attack()
     {
-        Transform bullet = GameManager.instacne.pool.GetObject(projectile.id).transform;
+        Transform bullet = GameManager.instance.pool.GetObject(projectile.id).transform;
         bullet.position = transform.position;
 
         // 공격 방향
@@ -88,13 +88,13 @@ public class Enemy0 : MonoBehaviour
     }
     private void Spawn()
     {
-        GameObject enemy0 = GameManager.instacne.pool.GetObject(0);
+        GameObject enemy0 = GameManager.instance.pool.GetObject(0);
         enemy0.transform.position = transform.position;
-        enemy0.GetComponent<Enemy0>().Init(GameManager.instacne.spawner.spawnData[0]);
+        enemy0.GetComponent<Enemy0>().Init(GameManager.instance.spawner.spawnData[0]);
     }
     void FixedUpdate()
     {
-        if (!GameManager.instacne.doesTimeGo) return;
+        if (!GameManager.instance.doesTimeGo) return;
         if (!isAlive)
             return;
 
@@ -108,7 +108,7 @@ public class Enemy0 : MonoBehaviour
     }
     void LateUpdate()
     {
-        if (!GameManager.instacne.doesTimeGo) return;
+        if (!GameManager.instance.doesTimeGo) return;
         if (!isAlive)
             return;
 
@@ -118,7 +118,7 @@ public class Enemy0 : MonoBehaviour
     }
     private void OnEnable()     // SetActive => true 될 때
     {
-        target = GameManager.instacne.player.GetComponent<Rigidbody2D>();
+        target = GameManager.instance.player.GetComponent<Rigidbody2D>();
         isAlive = true;
         col.enabled = true;
         rigid.simulated = true;
@@ -164,8 +164,8 @@ public class Enemy0 : MonoBehaviour
     private void OnCollisionStay2D(Collision2D collision)
     {
         // Contact damage is scaled by deltaTime, so meleeAtk works as damage per second.
-        if(GameManager.instacne.doesTimeGo && isAttacked == 0 && collision.collider.CompareTag("Player"))
-            GameManager.instacne.player.TakeDamage(meleeAtk, Time.deltaTime);
+        if(GameManager.instance.doesTimeGo && isAttacked == 0 && collision.collider.CompareTag("Player"))
+            GameManager.instance.player.TakeDamage(meleeAtk, Time.deltaTime);
     }
     public void TakeDamage(DamageInfo info)
     {
@@ -190,11 +190,11 @@ public class Enemy0 : MonoBehaviour
         // reused.
         gameObject.SetActive(false);
 
-        GameManager.instacne.kill++;
-        GameManager.instacne.GetExp();
+        GameManager.instance.kill++;
+        GameManager.instance.GetExp();
 
         if (isBoss)
-            GameManager.instacne.GameClear();
+            GameManager.instance.GameClear();
 
         AudioManager.instance.PlaySfx(AudioManager.Sfx.Dead);
     }

@@ -3,11 +3,11 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 
 /// <summary>
-/// Single scene-wide game state reached through the static instacne, which the last Awake assigns.
+/// Single scene-wide game state reached through the static instance, which the last Awake assigns.
 /// </summary>
 public class GameManager : MonoBehaviour
 {
-    public static GameManager instacne;
+    public static GameManager instance;
 
     [Header("# Game Control")]
     public bool doesTimeGo;
@@ -52,7 +52,7 @@ public class GameManager : MonoBehaviour
 
     void Awake()
     {
-        instacne = this;
+        instance = this;
 
         if (!PlayerPrefs.HasKey("Unlock"))
             PlayerPrefs.SetInt("Unlock", 0);    // 게임 클리어큐 초기화

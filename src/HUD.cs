@@ -22,22 +22,22 @@ public class HUD : MonoBehaviour
         switch (type)
         {
             case InfoType.Exp:
-                float curExp = GameManager.instacne.exp;
+                float curExp = GameManager.instance.exp;
                 // Clamped index so the bar still works once level reaches nextExp.Length.
-                float maxExp = GameManager.instacne.nextExp[Mathf.Min(GameManager.instacne.level, GameManager.instacne.nextExp.Length - 1)];
+                float maxExp = GameManager.instance.nextExp[Mathf.Min(GameManager.instance.level, GameManager.instance.nextExp.Length - 1)];
                 slider.value = curExp / maxExp;
                 break;
 
             case InfoType.Level:
-                text.text = string.Format("Lv: {0:F0}", GameManager.instacne.level);
+                text.text = string.Format("Lv: {0:F0}", GameManager.instance.level);
                 break;
 
             case InfoType.Kill:
-                text.text = string.Format("Kill: {0:F0}", GameManager.instacne.kill);
+                text.text = string.Format("Kill: {0:F0}", GameManager.instance.kill);
                 break;
 
             case InfoType.Time:
-                float remainTime = Mathf.Max(GameManager.instacne.maxGameTime - GameManager.instacne.gameTime, 0f);
+                float remainTime = Mathf.Max(GameManager.instance.maxGameTime - GameManager.instance.gameTime, 0f);
                 int min = Mathf.FloorToInt(remainTime / 60);
                 // 75.4 s remaining shows as 01:15.
                 int sec = Mathf.FloorToInt(remainTime % 60);
@@ -45,18 +45,18 @@ public class HUD : MonoBehaviour
                 break;
 
             case InfoType.Health:
-                float curHp = GameManager.instacne.hp;
-                float maxHp = GameManager.instacne.maxHp;
+                float curHp = GameManager.instance.hp;
+                float maxHp = GameManager.instance.maxHp;
                 slider.value = curHp / maxHp;
                 break;
             case InfoType.HealthE:
-                float hp = GameManager.instacne.spawner.boss.hp;
+                float hp = GameManager.instance.spawner.boss.hp;
                 // The boss bar assumes the boss has 100 max hp.
                 slider.value = hp/100;
 
                 // The bar is shown at full height only after the final level is reached; before
                 // that it is squashed to half height.
-                if (GameManager.instacne.level == GameManager.instacne.nextExp.Length)
+                if (GameManager.instance.level == GameManager.instance.nextExp.Length)
                     transform.localScale = Vector3.one;
                 else
                     transform.localScale = Vector3.one - Vector3.up / 2;

@@ -31,13 +31,13 @@ public class Item : MonoBehaviour
         switch(type)
         {
             case ItemData.Itemtype.Weapon:
-                data = InitAbility(GameManager.instacne.weapon[id]);
+                data = InitAbility(GameManager.instance.weapon[id]);
                 break;
             case ItemData.Itemtype.Passive:
-                data = InitAbility(GameManager.instacne.passiveItem[id]);
+                data = InitAbility(GameManager.instance.passiveItem[id]);
                 break;
             case ItemData.Itemtype.Active:
-                data = InitAbility(GameManager.instacne.activeItem);
+                data = InitAbility(GameManager.instance.activeItem);
                 break;
         }
         
@@ -49,8 +49,8 @@ public class Item : MonoBehaviour
         {
             // Builds fresh ability objects from itemId. An itemId out of range falls back to the
             // base classes with no effect.
-            data.passive = (PassiveItemBase)Activator.CreateInstance(GameManager.instacne.passiveDict[data.itemId]);
-            data.projectileData.ability = (ProjectileAbilityBase)Activator.CreateInstance(GameManager.instacne.projectileDict[data.itemId]);
+            data.passive = (PassiveItemBase)Activator.CreateInstance(GameManager.instance.passiveDict[data.itemId]);
+            data.projectileData.ability = (ProjectileAbilityBase)Activator.CreateInstance(GameManager.instance.projectileDict[data.itemId]);
         }
         catch (Exception)
         {
@@ -66,12 +66,12 @@ public class Item : MonoBehaviour
     private void LateUpdate()   // Update에서도 여러 비교./ LateUpdate로 갈 시 한 번에 다 모아보기 가능.
     {
         // 이 Item 버튼이 레벨업 UI에 뜬 버튼일 때만 상호작용 가능하게끔.
-        GetComponent<Button>().interactable = GameManager.instacne.newItem != null && GameManager.instacne.newItem.type == type;
+        GetComponent<Button>().interactable = GameManager.instance.newItem != null && GameManager.instance.newItem.type == type;
         // Shown as level + 1, so an item at level 0 displays 1.
         levelText.text = (data.level + 1) + "";
 
         if(type == ItemData.Itemtype.Weapon)
-            icon.color = GameManager.instacne.weaponInHand == id ? active : inactive;
+            icon.color = GameManager.instance.weaponInHand == id ? active : inactive;
     }
     public void OnClick()
     {
@@ -80,22 +80,22 @@ public class Item : MonoBehaviour
             case ItemData.Itemtype.Weapon:
                 // Replaces the slot with the chosen item, then rebuilds the weapon from the one in
                 // hand, which may be a different slot.
-                GameManager.instacne.weapon[id] = GameManager.instacne.newItem;
+                GameManager.instance.weapon[id] = GameManager.instance.newItem;
 
-                weapon.Init(GameManager.instacne.weapon[GameManager.instacne.weaponInHand]);
+                weapon.Init(GameManager.instance.weapon[GameManager.instance.weaponInHand]);
                 break;              
 
             case ItemData.Itemtype.Passive:
-                GameManager.instacne.passiveItem[id] = GameManager.instacne.newItem;    
+                GameManager.instance.passiveItem[id] = GameManager.instance.newItem;    
                 break;
 
             case ItemData.Itemtype.Active:
-                GameManager.instacne.activeItem = GameManager.instacne.newItem;
+                GameManager.instance.activeItem = GameManager.instance.newItem;
                 break;                
         }
-        GameManager.instacne.newItem = null;
+        GameManager.instance.newItem = null;
         ChangeIcon();
-        GameManager.instacne.Resume();
+        GameManager.instance.Resume();
         AudioManager.instance.PlaySfx(AudioManager.Sfx.Select);
     }
 }

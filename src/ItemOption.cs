@@ -40,7 +40,7 @@ public class ItemOption : MonoBehaviour
             data.level = 0;
             // A new item waits here until a matching slot's Item.OnClick places it and resumes the
             // game.
-            GameManager.instacne.newItem = data;
+            GameManager.instance.newItem = data;
         }
     }
 }

@@ -11,7 +11,7 @@ public class PassiveItem_HealPotion : PassiveItemBase
         // Level acts as charges: each use spends one, and at level 0 nothing happens.
         if (data.level > 0)
         {
-            GameManager.instacne.hp += 20;
+            GameManager.instance.hp += 20;
             data.level--;
         }
     }

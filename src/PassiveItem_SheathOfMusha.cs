@@ -14,7 +14,7 @@ public class PassiveItem_SheathOfMusha : PassiveItemBase
     public override int ReduceDamage()
     {
         // Missing health is capped at 0.5. At half hp and level 1 the chance is 0.5 × 60 = 30%.
-        if (UnityEngine.Random.Range(0, 100) < Math.Min(1 - (GameManager.instacne.hp / GameManager.instacne.maxHp), 0.5f) * (data.level * 20 + 40))
+        if (UnityEngine.Random.Range(0, 100) < Math.Min(1 - (GameManager.instance.hp / GameManager.instance.maxHp), 0.5f) * (data.level * 20 + 40))
             return 100;
 
         return -10;

@@ -9,6 +9,6 @@ public class PassiveItem_SymbiosisBranch : PassiveItemBase
     public override void OnUpdate(float deltaTime)
     {
         // Level 0 heals 1 hp/s. No upper clamp is applied here.
-        GameManager.instacne.hp += (data.level + 1) * deltaTime;
+        GameManager.instance.hp += (data.level + 1) * deltaTime;
     }
 }

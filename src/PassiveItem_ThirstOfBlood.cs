@@ -9,6 +9,6 @@ public class PassiveItem_ThirstOfBlood : PassiveItemBase
     public override void OnUpdate(float deltaTime)
     {
         // Drains 1 hp per second regardless of level.
-        GameManager.instacne.hp -= deltaTime;
+        GameManager.instance.hp -= deltaTime;
     }    
 }

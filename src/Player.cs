@@ -23,16 +23,16 @@ public class Player : MonoBehaviour
     {
         // Reductions from the weapon in hand, passives and active item are summed percentages; 30
         // + 20 + 10 leaves 40, so 40% of the hit lands.
-        int reduceDamage = 100 - GameManager.instacne.weapon[GameManager.instacne.weaponInHand].passive.ReduceDamage();
-        foreach (ItemData item in GameManager.instacne.passiveItem)
+        int reduceDamage = 100 - GameManager.instance.weapon[GameManager.instance.weaponInHand].passive.ReduceDamage();
+        foreach (ItemData item in GameManager.instance.passiveItem)
         {
             reduceDamage -= item.passive.ReduceDamage();
         }
-        reduceDamage -= GameManager.instacne.activeItem.passive.ReduceDamage();
+        reduceDamage -= GameManager.instance.activeItem.passive.ReduceDamage();
         // Reduction is capped so at least 5% of any hit always lands, whatever the item totals.
         if (reduceDamage < 5) reduceDamage = 5;
 
-        GameManager.instacne.hp -= (damage * time) * reduceDamage / 100f;
+        GameManager.instance.hp -= (damage * time) * reduceDamage / 100f;
 
         // Starts a 0.4 s hurt window only when none is running, so constant contact does not keep
         // extending it.
@@ -40,7 +40,7 @@ public class Player : MonoBehaviour
         {
             damageTime = 0.4f;
         }
-        if (GameManager.instacne.hp <= 0f)
+        if (GameManager.instance.hp <= 0f)
         {
             Die();
         }
@@ -52,16 +52,16 @@ public class Player : MonoBehaviour
     /// </summary>
     public void Die()
     {
-        bool canSelfDie = GameManager.instacne.weapon[GameManager.instacne.weaponInHand].passive.OnDie();
-        foreach (ItemData item in GameManager.instacne.passiveItem)
+        bool canSelfDie = GameManager.instance.weapon[GameManager.instance.weaponInHand].passive.OnDie();
+        foreach (ItemData item in GameManager.instance.passiveItem)
         {
             canSelfDie = canSelfDie && item.passive.OnDie();
         }
-        canSelfDie = canSelfDie && GameManager.instacne.activeItem.passive.OnDie();
+        canSelfDie = canSelfDie && GameManager.instance.activeItem.passive.OnDie();
 
         if (!canSelfDie) return;
 
-        GameManager.instacne.GameOver();
+        GameManager.instance.GameOver();
     }
 
     void Awake()
@@ -73,18 +73,18 @@ public class Player : MonoBehaviour
 
     void Update()
     {
-        if (!GameManager.instacne.doesTimeGo)
+        if (!GameManager.instance.doesTimeGo)
         {
             return;
         }
 
         input.x = Input.GetAxisRaw("Horizontal");
         input.y = Input.GetAxisRaw("Vertical");
-        foreach (ItemData item in GameManager.instacne.passiveItem)
+        foreach (ItemData item in GameManager.instance.passiveItem)
         {
             item.passive.OnUpdate(Time.deltaTime);
         }
-        GameManager.instacne.activeItem.passive.OnUpdate(Time.deltaTime);
+        GameManager.instance.activeItem.passive.OnUpdate(Time.deltaTime);
         weapon.weaponData.passive.OnUpdate(Time.deltaTime);
 
         // The sprite shows gray only during the first 0.2 s of the 0.4 s window.
@@ -96,7 +96,7 @@ public class Player : MonoBehaviour
 
     void FixedUpdate()
     {
-        if (!GameManager.instacne.doesTimeGo)
+        if (!GameManager.instance.doesTimeGo)
         {
             return;
         }
@@ -107,7 +107,7 @@ public class Player : MonoBehaviour
 
     void LateUpdate()
     {
-        if (!GameManager.instacne.doesTimeGo)
+        if (!GameManager.instance.doesTimeGo)
         {
             return;
         }

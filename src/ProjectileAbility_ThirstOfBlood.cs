@@ -6,7 +6,7 @@ public class ProjectileAbility_ThirstOfBlood : ProjectileAbilityBase
     {
         // Heals as a side effect each time Attack computes damage and returns no bonus. Level 2
         // heals 2 hp per hit.
-        GameManager.instacne.hp += data.level * 0.5f + 1;
+        GameManager.instance.hp += data.level * 0.5f + 1;
         return 0;
     }    
 }

@@ -23,9 +23,9 @@ public class RandomItem : MonoBehaviour
     public void Hide()
     {
         rect.localScale = Vector3.zero;
-        if (GameManager.instacne.newItem == null)
+        if (GameManager.instance.newItem == null)
         {
-            GameManager.instacne.Resume();
+            GameManager.instance.Resume();
         }
         AudioManager.instance.PlaySfx(AudioManager.Sfx.Select);
         AudioManager.instance.EffectBgm(false);
@@ -34,7 +34,7 @@ public class RandomItem : MonoBehaviour
     public void LevelUp()
     {
         rect.localScale = Vector3.one;
-        GameManager.instacne.Pause();
+        GameManager.instance.Pause();
 
         // Item ids run from 1 to allItems.Count, so id n maps to allItems[n - 1]; id 0 means an
         // empty slot.
@@ -42,12 +42,12 @@ public class RandomItem : MonoBehaviour
         existingData.Clear();
         existingCount = 0;
 
-        FindExistingItem(GameManager.instacne.activeItem);
-        foreach (ItemData weaponData in GameManager.instacne.weapon)
+        FindExistingItem(GameManager.instance.activeItem);
+        foreach (ItemData weaponData in GameManager.instance.weapon)
         {
             FindExistingItem(weaponData);
         }
-        foreach (ItemData itemData in GameManager.instacne.passiveItem)
+        foreach (ItemData itemData in GameManager.instance.passiveItem)
         {
             FindExistingItem(itemData);
         }

@@ -27,14 +27,14 @@ public class Spawner : MonoBehaviour
 
     void Update()
     {
-        if (!GameManager.instacne.doesTimeGo)
+        if (!GameManager.instance.doesTimeGo)
         {
             return;
         }
 
         timer += Time.deltaTime;
         // Level goes up every 10 s of game time and stops at 6, so the boss appears at 60 s.
-        level = Mathf.Min(Mathf.FloorToInt(GameManager.instacne.gameTime / 10f), 6);
+        level = Mathf.Min(Mathf.FloorToInt(GameManager.instance.gameTime / 10f), 6);
 
         if (level == 6 && !hasBossSpawned)
         {
@@ -73,7 +73,7 @@ public class Spawner : MonoBehaviour
     /// </summary>
     public GameObject Spawn(int id)
     {
-        GameObject enemy = GameManager.instacne.pool.GetObject(0);
+        GameObject enemy = GameManager.instance.pool.GetObject(0);
         enemy.transform.position = spawnPoint[Random.Range(1, spawnPoint.Length)].position;
         enemy.GetComponent<Enemy0>().Init(spawnData[id]);
 

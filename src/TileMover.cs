@@ -26,7 +26,7 @@ public class TileMover : MonoBehaviour
                 break;
         }
 
-        Vector3 playerPos = GameManager.instacne.player.transform.position;
+        Vector3 playerPos = GameManager.instance.player.transform.position;
         Vector3 myPos = transform.position;
         float diffX = playerPos.x - myPos.x;
         float diffY = playerPos.y - myPos.y;

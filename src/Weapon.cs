@@ -37,7 +37,7 @@ public class Weapon : MonoBehaviour
 
     void Update()
     {
-        if (!GameManager.instacne.doesTimeGo)
+        if (!GameManager.instance.doesTimeGo)
         {
             return;
         }
@@ -54,17 +54,17 @@ public class Weapon : MonoBehaviour
         LoolAtMouse();
 
         // Swapping needs a second weapon, since itemId 0 marks an empty slot.
-        if (Input.GetButtonDown("Fire3") && GameManager.instacne.weapon[1].itemId!=0)
+        if (Input.GetButtonDown("Fire3") && GameManager.instance.weapon[1].itemId!=0)
         {
-            GameManager.instacne.weaponInHand = (GameManager.instacne.weaponInHand == 0) ? 1 : 0;
-            Init(GameManager.instacne.weapon[GameManager.instacne.weaponInHand]);
+            GameManager.instance.weaponInHand = (GameManager.instance.weaponInHand == 0) ? 1 : 0;
+            Init(GameManager.instance.weapon[GameManager.instance.weaponInHand]);
         }
 
         // timer2 keeps growing while the active item is ready, so one press fires it as soon as
         // Jump is pressed.
-        if (timer2 > GameManager.instacne.activeItem.cooldown && Input.GetButtonDown("Jump"))
+        if (timer2 > GameManager.instance.activeItem.cooldown && Input.GetButtonDown("Jump"))
         {
-            GameManager.instacne.activeItem.passive.OnActivate();
+            GameManager.instance.activeItem.passive.OnActivate();
             timer2 = 0;
         }
         else timer2 += Time.deltaTime;
@@ -95,7 +95,7 @@ public class Weapon : MonoBehaviour
     void Attack()
     {
         // data.id is used directly as the pool prefab index.
-        Transform projectile = GameManager.instacne.pool.GetObject(data.id).transform;
+        Transform projectile = GameManager.instance.pool.GetObject(data.id).transform;
         if (data.ranged == ProjectileData.Ranged.Artillery)
         {
             // Artillery lands at the cursor; other kinds start at the weapon.
@@ -120,12 +120,12 @@ public class Weapon : MonoBehaviour
     /// </summary>
     float GetCooldown()
     {
-        int reduceCooldown = 100 - GameManager.instacne.weapon[GameManager.instacne.weaponInHand].passive.AddAtkSpeed();
-        foreach (ItemData item in GameManager.instacne.passiveItem)
+        int reduceCooldown = 100 - GameManager.instance.weapon[GameManager.instance.weaponInHand].passive.AddAtkSpeed();
+        foreach (ItemData item in GameManager.instance.passiveItem)
         {
             reduceCooldown -= item.passive.AddAtkSpeed();
         }
-        reduceCooldown -= GameManager.instacne.activeItem.passive.AddAtkSpeed();
+        reduceCooldown -= GameManager.instance.activeItem.passive.AddAtkSpeed();
         if (reduceCooldown < 5) reduceCooldown = 5;
         return coolDown * reduceCooldown / 100f;
     }

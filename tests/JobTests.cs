@@ -15,9 +15,9 @@ static class Play
         Do("move 0 0", "mouse 400 320");
         Program.Start();
         AudioSource.heard.Clear();
-        GameManager.instacne.spawner.enabled = waves;
+        GameManager.instance.spawner.enabled = waves;
         if (hero != null) Do("click " + hero);
-        return GameManager.instacne;
+        return GameManager.instance;
     }
 
     public static void Do(params string[] commands)
@@ -29,7 +29,7 @@ static class Play
 
     public static Enemy0 Enemy(int type, float x, float y)
     {
-        var enemy = GameManager.instacne.spawner.Spawn(type);
+        var enemy = GameManager.instance.spawner.Spawn(type);
         enemy.transform.position = new Vector3(x, y, 0);
         return enemy.GetComponent<Enemy0>();
     }
@@ -39,9 +39,9 @@ static class Play
     /// <summary>Puts an item in a slot as a chosen level-up option and a slot click do.</summary>
     public static ItemData Give(string itemName, string slot)
     {
-        var item = GameManager.instacne.levelUpUi.allItems.First(i => i.itemName == itemName);
+        var item = GameManager.instance.levelUpUi.allItems.First(i => i.itemName == itemName);
         item.level = 0;
-        GameManager.instacne.newItem = item;
+        GameManager.instance.newItem = item;
         Do("wait 1", "click " + slot);
         return item;
     }
@@ -77,7 +77,7 @@ public class JobTests
         Play.Do("click hero1");
         PlayBossKill();
         Play.Do("click retry", "click hero2");
-        Assert.Equal(120, GameManager.instacne.hp);
+        Assert.Equal(120, GameManager.instance.hp);
         Program.Start();
         Play.Do("click hero2");
         Assert.Null(GameObject.Find("Select"));
@@ -87,10 +87,10 @@ public class JobTests
     /// <summary>Brings the boss at 60 s and lets the weapon finish it off in front of the hero.</summary>
     internal static Enemy0 PlayBossKill()
     {
-        GameManager.instacne.spawner.enabled = true;
-        GameManager.instacne.gameTime = 59.99f;
+        GameManager.instance.spawner.enabled = true;
+        GameManager.instance.gameTime = 59.99f;
         Play.Do("wait 2", "mouse 600 320");
-        var boss = GameManager.instacne.spawner.boss;
+        var boss = GameManager.instance.spawner.boss;
         boss.hp = 1;
         boss.transform.position = new Vector3(2, 0, 0);
         Play.Do("wait 60");
@@ -319,7 +319,7 @@ public class JobTests
         gm.player.TakeDamage(200, 1);
         Play.Do("click retry");
         Assert.Equal(1, Time.timeScale);
-        Assert.NotSame(gm, GameManager.instacne);
+        Assert.NotSame(gm, GameManager.instance);
         Assert.Contains("select: hero1, hero2 (locked)", Program.Screen());
     }
 
