@@ -97,12 +97,12 @@ public class Attack : MonoBehaviour
     {
         // Duration is scaled as a percentage. Base 100 plus item bonuses of 15 gives 115, so a 2 s
         // duration becomes 2.3 s.
-        int atkSpeed = 100 + data.ability.AddDuration();
+        int durationPercent = 100 + data.ability.AddDuration();
         foreach (ItemData item in GameManager.instance.passiveItem)
         {
-            atkSpeed += item.projectileData.ability.AddDuration();
+            durationPercent += item.projectileData.ability.AddDuration();
         }
-        return data.duration * atkSpeed / 100f;
+        return data.duration * durationPercent / 100f;
     }
     /// <summary>
     /// Final damage is atk × attack percent × crit percent. With atk 10, +20 attack and no crit: 10

@@ -26,7 +26,7 @@ public class Enemy0 : MonoBehaviour
     bool isAlive;
     bool isBoss;
     bool isCritical;
-    int isAttacked;
+    int attackedCount;
     float damageTime;
     float timer;
 
@@ -123,7 +123,7 @@ public class Enemy0 : MonoBehaviour
         col.enabled = true;
         rigid.simulated = true;
         hp = maxHp;
-        isAttacked = 0;
+        attackedCount = 0;
     }
     public void Init(SpawnData data)    // 풀 object에서 생성될 때 data를 넣어줄 Init 함수
     {
@@ -154,17 +154,17 @@ public class Enemy0 : MonoBehaviour
         if (!collision.CompareTag("AttackP") || !isAlive) return;
         // Counts overlapping player attacks. While it is above zero, contact damage to the player
         // is suppressed.
-        isAttacked++;
+        attackedCount++;
     }
     private void OnTriggerExit2D(Collider2D collision)
     {
         if (collision.CompareTag("AttackP"))
-            isAttacked--;
+            attackedCount--;
     }
     private void OnCollisionStay2D(Collision2D collision)
     {
         // Contact damage is scaled by deltaTime, so meleeAtk works as damage per second.
-        if(GameManager.instance.doesTimeGo && isAttacked == 0 && collision.collider.CompareTag("Player"))
+        if(GameManager.instance.doesTimeGo && attackedCount == 0 && collision.collider.CompareTag("Player"))
             GameManager.instance.player.TakeDamage(meleeAtk, Time.deltaTime);
     }
     public void TakeDamage(DamageInfo info)

@@ -75,9 +75,9 @@ public class RandomItem : MonoBehaviour
         }
         for (; i < 3; i++)
         {
-            var randomId = existingData.ElementAt(Random.Range(0, existingData.Count));
-            existingData.Remove(randomId);
-            optionButtons[i].Init(randomId, false);
+            var randomItem = existingData.ElementAt(Random.Range(0, existingData.Count));
+            existingData.Remove(randomItem);
+            optionButtons[i].Init(randomItem, false);
         }
 
         AudioManager.instance.PlaySfx(AudioManager.Sfx.LevelUp);

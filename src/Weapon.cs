@@ -10,7 +10,7 @@ public class Weapon : MonoBehaviour
     Vector2 mouse;
     
     float timer;
-    float timer2;
+    float activeTimer;
     public float coolDown;
 
     public PassiveItemBase passive;
@@ -51,7 +51,7 @@ public class Weapon : MonoBehaviour
         }
         else timer += Time.deltaTime;
 
-        LoolAtMouse();
+        LookAtMouse();
 
         // Swapping needs a second weapon, since itemId 0 marks an empty slot.
         if (Input.GetButtonDown("Fire3") && GameManager.instance.weapon[1].itemId!=0)
@@ -60,14 +60,14 @@ public class Weapon : MonoBehaviour
             Init(GameManager.instance.weapon[GameManager.instance.weaponInHand]);
         }
 
-        // timer2 keeps growing while the active item is ready, so one press fires it as soon as
+        // activeTimer keeps growing while the active item is ready, so one press fires it as soon as
         // Jump is pressed.
-        if (timer2 > GameManager.instance.activeItem.cooldown && Input.GetButtonDown("Jump"))
+        if (activeTimer > GameManager.instance.activeItem.cooldown && Input.GetButtonDown("Jump"))
         {
             GameManager.instance.activeItem.passive.OnActivate();
-            timer2 = 0;
+            activeTimer = 0;
         }
-        else timer2 += Time.deltaTime;
+        else activeTimer += Time.deltaTime;
     }
 
     void LateUpdate()
@@ -78,7 +78,7 @@ public class Weapon : MonoBehaviour
         }
     }
 
-    void LoolAtMouse()
+    void LookAtMouse()
     {
         mouse = Camera.main.ScreenToWorldPoint(Input.mousePosition) - transform.position;
         // Vector2.Angle returns 0 to 180 degrees, so the sign is taken from mouse.y to cover the
